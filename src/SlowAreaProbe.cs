@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class SlowAreaProbe : MonoBehaviour
+{
+    public GameSolver itsHost;
+
+    void OnMouseEnter()
+    {
+        itsHost.SetSlowMode(true);
+    }
+
+    void OnMouseExit()
+    {
+        itsHost.SetSlowMode(false);
+    }
+}

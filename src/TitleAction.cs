@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TitleAction : MonoBehaviour
+{
+    public GameSpriteProvider itsSpriteProvider;
+
+    void Start()
+    {
+        GetComponent<SpriteRenderer>().sprite = itsSpriteProvider.GetTitle();
+    }
+}
