@@ -85,10 +85,9 @@ public class GameMasterController : MonoBehaviour
 
         TurnBlock(itsTileAt, itsRotationAt, theButtonId, theButton % 10 == 0 ? 1 : -1);
 
-        int theCorner = theButtonId / 2 * 3 + theButtonId % 2;
-        foreach (int thePosition in new[] { theCorner, theCorner + 1, theCorner + 4, theCorner + 3 })
+        for (int i = 0; i < 9; i++)
         {
-            itsTile[itsTileAt[thePosition]].MoveAnimation(thePosition, itsRotationAt[thePosition], 0.25f);
+            itsTile[itsTileAt[i]].MoveAnimation(i, itsRotationAt[i], 0.25f);
         }
 
         StartCoroutine("TurnSequence");

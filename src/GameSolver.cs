@@ -9,8 +9,6 @@ public class GameSolver : MonoBehaviour
     private const int PermutationCount = 362880;
     private const int StateCount = PermutationCount * 256;
 
-    private int[] itsTurnTable;     // [並び順位 * 8 + 手] → 手の後の並び順位
-    private byte[] itsFlipTable;    // [並び順位 * 8 + 手] → 手で反転する回転上位ビット
     private byte[] itsPathSize;
     private byte[] itsBranchMask;
 
@@ -32,8 +30,6 @@ public class GameSolver : MonoBehaviour
     public void Abort()
     {
         itsRunId++;
-        itsTurnTable = null;
-        itsFlipTable = null;
         itsPathSize = null;
         itsBranchMask = null;
     }
@@ -52,11 +48,14 @@ public class GameSolver : MonoBehaviour
     {
         var theTile = new int[9];
         var theRotation = new int[9];
+        long theTileKey = theKey / 1000000000L;
+        long theRotationKey = theKey % 1000000000L;
         for (int i = 8; 0 <= i; i--)
         {
-            theRotation[i] = (int)(theKey % 10);
-            theTile[i] = (int)(theKey / 1000000000L % 10);
-            theKey /= 10;
+            theTile[i] = (int)(theTileKey % 10);
+            theRotation[i] = (int)(theRotationKey % 10);
+            theTileKey /= 10;
+            theRotationKey /= 10;
         }
 
         int theState = GetRank(theTile) * 256 + GetHighBits(theTile, theRotation);
@@ -67,6 +66,7 @@ public class GameSolver : MonoBehaviour
     {
         var theWatch = Stopwatch.StartNew();
 
+        // [並び順位 * 8 + 手] → 手の後の並び順位、手で反転する回転上位ビット
         var theTurnTable = new int[PermutationCount * 8];
         var theFlipTable = new byte[PermutationCount * 8];
         var theTile = new int[9];
@@ -146,15 +146,9 @@ public class GameSolver : MonoBehaviour
         {
             if (theRunId == itsRunId)
             {
-                itsTurnTable = theTurnTable;
-                itsFlipTable = theFlipTable;
                 itsPathSize = thePathSize;
                 itsBranchMask = theBranchMask;
                 itsWorkTime = (float)theWatch.Elapsed.TotalSeconds;
-                if (theProgress < 100)
-                {
-                    theProgressSignal(100);
-                }
                 theEndSignal();
             }
         }, null);

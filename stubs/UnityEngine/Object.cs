@@ -116,7 +116,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         private readonly List<Coroutine> itsCoroutines = new List<Coroutine>();
-        private bool isAwake;
+        internal bool isAwake;
         internal bool isStarted;
 
         public static void print(object message)
@@ -149,11 +149,6 @@ namespace UnityEngine
                 isAwake = true;
                 PlayerLoop.Call(this, "Awake");
             }
-        }
-
-        internal bool RefAwake()
-        {
-            return isAwake;
         }
 
         internal void StepCoroutines()

@@ -44,7 +44,7 @@ namespace UnityEngine
             {
                 theBehaviour.Awaken();
             }
-            foreach (MonoBehaviour theBehaviour in theBehaviours.Where(theBehaviour => theBehaviour.RefAwake() && !theBehaviour.isStarted && theBehaviour.isActiveAndEnabled))
+            foreach (MonoBehaviour theBehaviour in theBehaviours.Where(theBehaviour => theBehaviour.isAwake && !theBehaviour.isStarted && theBehaviour.isActiveAndEnabled))
             {
                 theBehaviour.isStarted = true;
                 if (Call(theBehaviour, "Start") is System.Collections.IEnumerator theRoutine)
