@@ -69,16 +69,13 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             if (rect.x < 0 || rect.y < 0 || texture.width < rect.x + rect.width || texture.height < rect.y + rect.height)
             {
                 throw new System.ArgumentException("Could not create sprite: the rect lies outside the texture");
             }
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite();
         }
     }
 

@@ -57,7 +57,8 @@ namespace UnityEngine
                 Call(theBehaviour, "Update");
             }
 
-            Collider2D[] theMouseOver = Camera.main ? Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition)) : new Collider2D[0];
+            Camera theCamera = Camera.main;
+            Collider2D[] theMouseOver = theCamera ? Physics2D.OverlapPointAll(theCamera.ScreenToWorldPoint(Input.mousePosition)) : new Collider2D[0];
             foreach (Collider2D theCollider in itsMouseOver.Except(theMouseOver))
             {
                 theCollider.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
