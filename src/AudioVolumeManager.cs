@@ -12,7 +12,7 @@ public class AudioVolumeManager : MonoBehaviour
 
 	void Awake()
 	{
-		if ( ( 0 < itsPrefsKey.Length ) )
+		if ( 0 < itsPrefsKey.Length )
 		{
 			itsCurrentPosition = Mathf.Clamp( PlayerPrefs.GetInt( itsPrefsKey, itsDefaultPosition ), 0, 1000 );
 		}

@@ -13,11 +13,11 @@ public class UiButtonSwitcher : MonoBehaviour{
 	//===============================================
 	void Awake(){
 
-		if((!itsButton)){
+		if(!itsButton){
 
 			Setup();
 
-			if((itsMouseClickReceiver)){
+			if(itsMouseClickReceiver){
 
 				itsMouseClickReceiver.itsTargetType = itsButton.interactable ? itsOnCursor : itsOffCursor;
 			}
@@ -26,9 +26,9 @@ public class UiButtonSwitcher : MonoBehaviour{
 
 	public void SetInteractable(bool theValue){
 
-		if((!itsButton)){ Setup(); }
+		if(!itsButton){ Setup(); }
 		itsButton.interactable = theValue;
-		if((itsMouseClickReceiver)){
+		if(itsMouseClickReceiver){
 
 			itsMouseClickReceiver.itsTargetType = theValue ? itsOnCursor : itsOffCursor;
 		}

@@ -13,11 +13,11 @@ public class UiToggleSwitcher : MonoBehaviour{
 	//===============================================
 	void Awake(){
 
-		if((!itsToggle)){
+		if(!itsToggle){
 
 			Setup();
 
-			if((itsMouseClickReceiver)){
+			if(itsMouseClickReceiver){
 
 				itsMouseClickReceiver.itsTargetType = itsToggle.interactable ? itsOnCursor : itsOffCursor;
 			}
@@ -26,9 +26,9 @@ public class UiToggleSwitcher : MonoBehaviour{
 
 	public void SetInteractable(bool theValue){
 
-		if((!itsToggle)){ Setup(); }
+		if(!itsToggle){ Setup(); }
 		itsToggle.interactable = theValue;
-		if((itsMouseClickReceiver)){
+		if(itsMouseClickReceiver){
 
 			itsMouseClickReceiver.itsTargetType = theValue ? itsOnCursor : itsOffCursor;
 		}
@@ -36,12 +36,12 @@ public class UiToggleSwitcher : MonoBehaviour{
 
 	public void SetIsOn(bool theValue){
 
-		if((!itsToggle)){ Setup(); }
+		if(!itsToggle){ Setup(); }
 		itsToggle.SetIsOnWithoutNotify(theValue);
 	}
 
 	//==========
-	public bool RefIsOn(){ return(itsToggle.isOn); }
+	public bool RefIsOn(){ return itsToggle.isOn; }
 
 	//==========
 	public void Setup(){
@@ -49,6 +49,6 @@ public class UiToggleSwitcher : MonoBehaviour{
 		itsToggle = GetComponent<Toggle>();
 
 		itsMouseClickReceiver = transform.GetComponent<MouseClickReceiver>();
-		if((!itsMouseClickReceiver)){ itsMouseClickReceiver = transform.Find("Background").GetComponent<MouseClickReceiver>(); }
+		if(!itsMouseClickReceiver){ itsMouseClickReceiver = transform.Find("Background").GetComponent<MouseClickReceiver>(); }
 	}
 }
