@@ -167,18 +167,18 @@ public class ScreenManager : MonoBehaviour
 		{}
 		else
 		{
-			int	theFitScale2;
+			int	theScale;
 			if ( 1 < itsAspectScale )
 			{
-				theFitScale2 = itsCurrentHeight / itsUnitHeight;
+				theScale = itsCurrentHeight / itsUnitHeight;
 			}
 			else
 			{
-				theFitScale2 = itsCurrentWidth / itsUnitWidth;
+				theScale = itsCurrentWidth / itsUnitWidth;
 			}
 
-			theFitScale2 = ( theFitScale2 / theFitScale ) * theFitScale;
-			Screen.SetResolution( itsUnitWidth * theFitScale2, itsUnitHeight * theFitScale2, Screen.fullScreen );
+			theScale = ( theScale / theFitScale ) * theFitScale;
+			Screen.SetResolution( itsUnitWidth * theScale, itsUnitHeight * theScale, Screen.fullScreen );
 		}
 	}
 
@@ -206,15 +206,15 @@ public class ScreenManager : MonoBehaviour
 
 		if ( theValue2 < theValue1 )
 		{
-			int	bu = theValue1;
+			int	theSwap = theValue1;
 			theValue1 = theValue2;
-			theValue2 = bu;
+			theValue2 = theSwap;
 		}
 
-		int	theGurd = theValue2 % theValue1;
-		if ( 0 < theGurd )
+		int	theRemainder = theValue2 % theValue1;
+		if ( 0 < theRemainder )
 		{
-			theResult = GCM( theGurd, theValue1 );
+			theResult = GCM( theRemainder, theValue1 );
 		}
 		else
 		{

@@ -28,7 +28,7 @@ public class ScreenSizeSelectorDd : MonoBehaviour
 
 	private	void Awake()
 	{
-		var charArr = new char[] { '×', 'x' };
+		var theSeparators = new char[] { '×', 'x' };
 
 		itsFitWindowButtonSwitch = itsFitWindowButton?.GetComponent<UiButtonSwitcher>();
 
@@ -43,9 +43,9 @@ public class ScreenSizeSelectorDd : MonoBehaviour
 			for ( int i = 0; i < itsDropdownSize - 1; i++ )
 			{
 				theText = theOptions[i].text;
-				string[] array = theText.Split( charArr );
-				theWidth = Int32.Parse( array[0] );
-				theHeight = Int32.Parse( array[1] );
+				string[] theParts = theText.Split( theSeparators );
+				theWidth = Int32.Parse( theParts[0] );
+				theHeight = Int32.Parse( theParts[1] );
 				
 				itsWindowSizeTable[i] = new Vector2Int( theWidth, theHeight );
 
@@ -63,11 +63,11 @@ public class ScreenSizeSelectorDd : MonoBehaviour
 
 		while ( true )
 		{
-			int	bu = ScreenManager.RefCheckCount();
-			if ( theCheckCount < bu )
+			int	theCurrentCount = ScreenManager.RefCheckCount();
+			if ( theCheckCount < theCurrentCount )
 			{
 				SetDropdown();
-				theCheckCount = bu;
+				theCheckCount = theCurrentCount;
 			}
 
 			yield return null;
