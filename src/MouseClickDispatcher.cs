@@ -98,9 +98,9 @@ public class MouseClickDispatcher : MonoBehaviour
 
 				if ( 0 <= theButton )
 				{
-					float	theDeltaTime = Time.time;
+					float	theTime = Time.time;
 
-					if ( theDeltaTime < itsMouseTime + 0.5f && itsStayFlag )
+					if ( theTime < itsMouseTime + 0.5f && itsStayFlag )
 					{
 						if ( ( theMousePosition - itsMousePosition ).magnitude < 3 )
 						{
@@ -111,7 +111,7 @@ public class MouseClickDispatcher : MonoBehaviour
 					theReceiver.MouseButton( theButton );
 
 					itsMousePosition = theMousePosition;
-					itsMouseTime = theDeltaTime;
+					itsMouseTime = theTime;
 					itsStayFlag = true;
 					itsHoldButton = theButton;
 					itsHoldReceiver = theReceiver;

@@ -84,10 +84,10 @@ public class SolverController : MonoBehaviour
         isWorking = true;
         itsBackgroundMode = itsBgModeToggle.GetComponent<Toggle>().isOn;
 
-        StartCoroutine("SolvSequence");
+        StartCoroutine("SolveSequence");
     }
 
-    IEnumerator SolvSequence()
+    IEnumerator SolveSequence()
     {
         yield return null;
 
